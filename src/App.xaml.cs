@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace OokiiTokei
+{
+	public partial class App : Application
+	{
+	}
+}
