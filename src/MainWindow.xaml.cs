@@ -190,12 +190,12 @@ namespace OokiiTokei
 		}
 
 		/// <summary>
-		/// A right-button press hides the window; the tray icon's double-click or its 表示 item
-		/// brings it back through UpdateVisibility.
+		/// A middle-button press hides the window, leaving the right button to the context menu;
+		/// the tray icon's double-click or its 表示 item brings it back through UpdateVisibility.
 		/// </summary>
 		private void Window_MouseDown(object sender, MouseButtonEventArgs e)
 		{
-			if (e.ChangedButton == MouseButton.Right && e.ButtonState == MouseButtonState.Pressed)
+			if (e.ChangedButton == MouseButton.Middle && e.ButtonState == MouseButtonState.Pressed)
 			{
 				UpdateVisibility(false);
 			}
