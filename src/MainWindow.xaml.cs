@@ -130,17 +130,9 @@ namespace OokiiTokei
 			trayMenu.Items.Add("画像フォルダを開く", null, (s, e) => OpenImagesFolder_Click(s, new RoutedEventArgs()));
 
 			trayMenu.Items.Add(new Forms.ToolStripSeparator());
-			// Each startup entry copies its own check state into StartupMenuItem first, because
+			// The tray's startup entry copies its check state into StartupMenuItem first, because
 			// Startup_Click chooses between writing and deleting the Run value from
 			// StartupMenuItem.IsChecked, not from its sender.
-			var startupItem = new Forms.ToolStripMenuItem("スタートアップに登録") { CheckOnClick = true, Checked = StartupMenuItem?.IsChecked ?? false };
-			startupItem.Click += (s, e) => {
-				if (StartupMenuItem != null) {
-					StartupMenuItem.IsChecked = startupItem.Checked;
-					Startup_Click(s, new RoutedEventArgs());
-				}
-			};
-			trayMenu.Items.Add(startupItem);
 			_trayStartupItem = new Forms.ToolStripMenuItem("スタートアップに登録") { CheckOnClick = true };
 			_trayStartupItem.Click += (s, e) => {
 				if (StartupMenuItem != null) {
@@ -629,8 +621,10 @@ namespace OokiiTokei
 
 		private void UpdateStartupMenuItem() {
 			using var key = Registry.CurrentUser.OpenSubKey(StartupRegistryKey, false);
-			// Checked whenever the value exists, whatever path it holds.
-			if (StartupMenuItem != null) StartupMenuItem.IsChecked = key?.GetValue(AppName) != null;
+			// Both entries are checked whenever the value exists, whatever path it holds.
+			bool registered = key?.GetValue(AppName) != null;
+			if (StartupMenuItem != null) StartupMenuItem.IsChecked = registered;
+			if (_trayStartupItem != null) _trayStartupItem.Checked = registered;
 		}
 
 		private void Startup_Click(object sender, RoutedEventArgs e) {
@@ -639,6 +633,7 @@ namespace OokiiTokei
 			// value without throwing when it is already gone.
 			if (StartupMenuItem.IsChecked) { string pp = Environment.ProcessPath ?? System.Diagnostics.Process.GetCurrentProcess().MainModule?.FileName ?? ""; if (!string.IsNullOrEmpty(pp)) key.SetValue(AppName, $"\"{pp}\""); }
 			else key.DeleteValue(AppName, false);
+			UpdateStartupMenuItem();
 		}
 
 		private void Exit_Click(object sender, RoutedEventArgs e) 
