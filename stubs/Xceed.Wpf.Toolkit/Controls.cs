@@ -31,14 +31,13 @@ namespace Xceed.Wpf.Toolkit
 			set
 			{
 				_showingValue = true;
-				Text = value is T v ? Show(v) : "";
+				Text = value?.ToString() ?? "";
 				_showingValue = false;
 				Accept(value);
 			}
 		}
 
 		protected abstract bool TryParse(string text, out T value);
-		protected virtual string Show(T value) => value.ToString() ?? "";
 
 		protected override void OnTextChanged(TextChangedEventArgs e)
 		{
