@@ -452,7 +452,7 @@ namespace OokiiTokei
 				}
 				else
 				{
-					if (_styleFiles.Count > 0) LoadAndApplyStyle(_styleFiles[_currentStyleIndex]);
+					if (_styleFiles.Count > 0 && _currentStyleIndex >= 0) LoadAndApplyStyle(_styleFiles[_currentStyleIndex]);
 				}
 			} catch (Exception ex) {
 				MessageBox.Show($"スタイルエディタの起動に失敗しました。\n\nエラー内容: {ex.Message}\n詳細: {ex.InnerException?.Message}", "致命的なエラー");
@@ -607,7 +607,8 @@ namespace OokiiTokei
 			}
 
 			string json = JsonSerializer.Serialize(_appSettings, new JsonSerializerOptions { WriteIndented = true });
-			File.WriteAllText(_settingsPath, json);
+			// A folder that is not writable or a locked file skips the write, so exit goes on.
+			try { File.WriteAllText(_settingsPath, json); } catch { }
 		}
 
 		private void CreateDefaultStyle()
