@@ -9,7 +9,6 @@
  * to one file name, and exit records that name before shutting down.
  */
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -19,7 +18,6 @@ using System.Text.Unicode;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Imaging;
@@ -30,7 +28,7 @@ using Microsoft.Win32;
 
 namespace OokiiTokei
 {
-	public partial class MainWindow : Window, IComponentConnector
+	public partial class MainWindow : Window
 	{
 		/// <summary>
 		/// HKCU Run key: a value named AppName that holds the quoted executable path makes Windows
@@ -528,7 +526,7 @@ namespace OokiiTokei
 		{
 			ClockStyle current = GetCurrentStateAsStyle();
 			current.StyleName = fileName;
-			string json = JsonSerializer.Serialize(current, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.Create(new UnicodeRange[] { UnicodeRanges.All }) });
+			string json = JsonSerializer.Serialize(current, new JsonSerializerOptions { WriteIndented = true, Encoder = JavaScriptEncoder.Create(UnicodeRanges.All) });
 			File.WriteAllText(Path.Combine(_stylesDirectory, $"{fileName}.json"), json);
 		}
 
