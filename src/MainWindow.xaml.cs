@@ -498,10 +498,10 @@ namespace OokiiTokei
 		private void OpenManual_Click(object sender, RoutedEventArgs e) 
 		{
 			try { 
-				string p = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "説明書.html"); 
+				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "説明書.html"); 
 				// UseShellExecute opens the file with its registered handler; a missing file is
 				// reported in a message box rather than raised.
-				if (File.Exists(p)) System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = p, UseShellExecute = true }); 
+				if (File.Exists(path)) System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = path, UseShellExecute = true }); 
 				else MessageBox.Show("「説明書.html」が見つかりませんでした。", "エラー");
 			} catch (Exception ex) { MessageBox.Show("「説明書.html」を開けませんでした：" + ex.Message); }
 		}
@@ -509,8 +509,8 @@ namespace OokiiTokei
 		private void OpenReadme_Click(object sender, RoutedEventArgs e) 
 		{
 			try { 
-				string p = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "お読みください.txt"); 
-				if (File.Exists(p)) System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = p, UseShellExecute = true }); 
+				string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "お読みください.txt"); 
+				if (File.Exists(path)) System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo { FileName = path, UseShellExecute = true }); 
 				else MessageBox.Show("「お読みください.txt」が見つかりませんでした。", "エラー");
 			} catch (Exception ex) { MessageBox.Show("「お読みください.txt」を開けませんでした：" + ex.Message); }
 		}
@@ -630,7 +630,7 @@ namespace OokiiTokei
 			using var key = Registry.CurrentUser.OpenSubKey(StartupRegistryKey, true); if (key == null) return;
 			// The path is quoted so a folder with spaces still launches; unchecking deletes the
 			// value without throwing when it is already gone.
-			if (StartupMenuItem.IsChecked) { string pp = Environment.ProcessPath ?? System.Diagnostics.Process.GetCurrentProcess().MainModule?.FileName ?? ""; if (!string.IsNullOrEmpty(pp)) key.SetValue(AppName, $"\"{pp}\""); }
+			if (StartupMenuItem.IsChecked) { string processPath = Environment.ProcessPath ?? System.Diagnostics.Process.GetCurrentProcess().MainModule?.FileName ?? ""; if (!string.IsNullOrEmpty(processPath)) key.SetValue(AppName, $"\"{processPath}\""); }
 			else key.DeleteValue(AppName, false);
 			UpdateStartupMenuItem();
 		}

@@ -19,10 +19,10 @@ namespace OokiiTokei
             var assembly = Assembly.GetExecutingAssembly();
 
             // 2. 各属性（メタデータ）を取得
-            var productAttr = assembly.GetCustomAttribute<AssemblyTitleAttribute>();
+            var titleAttr = assembly.GetCustomAttribute<AssemblyTitleAttribute>();
             // Version is null when the assembly name has none, which leaves the text as "Version "
             // with nothing after it.
-            var versionAttr = assembly.GetName().Version?.ToString();
+            var version = assembly.GetName().Version?.ToString();
             var copyrightAttr = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>();
 
             // 3. Metadata 属性からのデータ取得 (LINQ)
@@ -31,8 +31,8 @@ namespace OokiiTokei
                 .FirstOrDefault(m => m.Key == "Authors")?.Value ?? "";
 
             // 4. UIへの反映
-            TxtAppName.Text = productAttr?.Title ?? "大きい時計";
-            TxtVersion.Text = $"Version {versionAttr}";
+            TxtAppName.Text = titleAttr?.Title ?? "大きい時計";
+            TxtVersion.Text = $"Version {version}";
             TxtCopyright.Text = copyrightAttr?.Copyright ?? $"Copyright © 2026 {authorName}";
 
             // .NET Runtime の情報（Environment クラスから取得）
